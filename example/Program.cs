@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityStandardAssets.CrossPlatformInput;
+using static UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager;
 
 /// <summary>
 /// The start: plays what a user does, on the stand-ins, and prints what happens.
@@ -14,61 +14,44 @@ public static class Program
         Scenes.Register();
         PhotonNetwork.player.NickName = "You";
         SceneManager.LoadScene(Scenes.Menu);
-        Engine.Tick();
         say("menu: consent window shown: " + (GameObject.Find("ConsentWindow") != null) + "; confirm it and mute");
         AdManager.Instance.ConfirmStartAppConsent();
+        Engine.Tick();
         Object.FindObjectOfType<Toggle>().isOn = true;
         SceneManager.LoadScene(Scenes.Menu);
-        Engine.Tick();
-        say("menu again: music on: " + Object.FindObjectOfType<Audio>().GetComponent<AudioSource>().enabled + ", ad managers: " + Object.FindObjectsOfType<AdManager>().Length);
+        say("menu again: music on: " + Object.FindObjectOfType<AudioSource>().enabled);
 
+        void sayList(string when) => say(when + ": " + string.Join("; ", new[] { "Hunters", "Props" }.Select(column =>
+            column + " " + string.Join(", ", GameObject.Find(column).transform.Cast<Transform>().Select(t => t.GetChild(0).GetComponent<Text>().text)))));
         PhotonNetwork.JoinRoom();
         Engine.Tick(30);
-        sayPlayerList("joined a room");
+        sayList("joined a room");
         PhotonNetwork.AddPlayer("Rival").SetTeam(PunTeams.Team.hunter);
         Engine.Tick(30);
-        sayPlayerList("Rival joined as a hunter");
+        sayList("Rival joined");
 
         SceneManager.LoadScene(Scenes.Game);
-        Engine.Tick();
         var player = PlayerController.LocalPlayerInstance;
-        say("game loaded: " + string.Join(", ", Object.FindObjectsOfType<PlayerController>().Select(p => p.name + " at " + p.transform.position)));
-        move("Horizontal", 1, 50);
-        say("moved right: " + player.transform.position + ", camera at " + Object.FindObjectOfType<CameraController>().transform.position);
-        CrossPlatformInputManager.SetButtonDown("Shot");
+        SetAxis("Horizontal", 1);
+        Engine.Tick(50);
+        SetAxis("Horizontal", 0);
+        SetButtonDown("Shot");
         Engine.Tick(10);
-        CrossPlatformInputManager.SetButtonUp("Shot");
-        say("Shot pressed: disguise " + player.transform.Cast<Transform>().First(t => t.name == "Disguises").Cast<Transform>().First(t => t.gameObject.activeSelf).name
-            + ", swaps left: " + GameObject.Find("SwapsText").GetComponent<Text>().text);
+        say("moved to " + player.transform.position + " and swapped, swaps left: " + GameObject.Find("SwapsText").GetComponent<Text>().text);
 
         say("walk to the hunters' route and let the bots play");
-        move("Horizontal", -1, 70);
-        move("Vertical", 1, 40);
-        for (int second = 5; second <= 30; second += 5)
-        {
-            Engine.Tick(250);
-            say(second + " s: " + string.Join(", ", Object.FindObjectsOfType<PlayerController>().Select(p =>
-                p.name + " at " + p.transform.position + (p.PropPlayerController != null && p.PropPlayerController.IsDead ? " dead" : ""))));
-        }
+        SetAxis("Horizontal", -1);
+        SetAxis("Vertical", .57f);
+        Engine.Tick(71);
+        SetAxis("Horizontal", 0);
+        SetAxis("Vertical", 0);
+        Engine.Tick(1500);
+        say(string.Join(", ", Object.FindObjectsOfType<PropPlayerController>().Select(p => p.name + (p.IsDead ? " dead" : " alive"))));
 
-        say("interstitials");
         for (int count = 0; count < 3; count++)
         {
             AdManager.Instance.ShowInterstitial();
         }
-    }
-
-    private static void move(string axis, float value, int frames)
-    {
-        CrossPlatformInputManager.SetAxis(axis, value);
-        Engine.Tick(frames);
-        CrossPlatformInputManager.SetAxis(axis, 0);
-    }
-
-    private static void sayPlayerList(string when)
-    {
-        say(when + ": " + string.Join("; ", new[] { "Hunters", "Props" }.Select(column =>
-            column + ": " + string.Join(", ", GameObject.Find(column).transform.Cast<Transform>().Select(t => t.GetChild(0).GetComponent<Text>().text)))));
     }
 
     private static void say(object message) => Debug.Log("> " + message);

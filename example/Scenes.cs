@@ -4,25 +4,20 @@ using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.UI;
 
-/// <summary>
-/// Builds in code what the Unity editor would hold: the prefabs and the two scenes, with plain objects
-/// in place of art. Each is built inactive, its serialized fields set, then activated; prefabs stay
-/// inactive, and those of the scenes go with them.
-/// </summary>
+// What the Unity editor would hold, built in code with plain objects for art: the prefabs and two scenes.
+// Each is built inactive, its serialized fields set, then activated; prefabs stay inactive.
 public static class Scenes
 {
     public const int Menu = 0;
     public const int Game = 1;
 
-    public static GameObject HunterPlayer;
     public static GameObject PropPlayer;
 
     // Builds the prefabs, hands the networked ones to PUN and registers the scenes.
     public static void Register()
     {
-        HunterPlayer = player("HunterPlayer", false, false);
         PropPlayer = player("PropPlayer", true, false);
-        foreach (var prefab in new[] { HunterPlayer, PropPlayer, player("HunterBot", false, true), player("PropBot", true, true) })
+        foreach (var prefab in new[] { player("HunterPlayer", false, false), PropPlayer, player("HunterBot", false, true), player("PropBot", true, true) })
         {
             PhotonNetwork.Prefabs[prefab.name] = prefab;
         }
@@ -58,15 +53,14 @@ public static class Scenes
         var pooler = node("ObjectPooler");
         add<ObjectPooler>(pooler, "_bulletPrefab", bullet("Bullet"), "_botBulletPrefab", bullet("BotBullet"));
         var bots = node("BotsManager");
-        var waypoints = node("HunterWaypoints", bots);
-        var spots = node("Swapables", bots);
+        // The hiding spots lie on the hunters' route.
+        var spots = node("Spots", bots);
         foreach (var (x, z) in new[] { (-12, 6), (-2, 6), (-2, -6), (-12, -6) })
         {
-            node("Waypoint", waypoints, x, 0, z);
-            node("HidingSpot", spots, x, 0, z);
+            node("Spot", spots, x, 0, z);
         }
         add<BotsManager>(bots, "_botProp", PhotonNetwork.Prefabs["PropBot"], "_botHunter", PhotonNetwork.Prefabs["HunterBot"],
-            "_hunterWaypoints", waypoints.transform, "_swapables", spots.transform);
+            "_hunterWaypoints", spots.transform, "_swapables", spots.transform);
         var wall = node("XrayWall", null, 4, 0, 4);
         trigger(wall, 1.5f);
         var renderer = wall.AddComponent<MeshRenderer>();
@@ -74,7 +68,7 @@ public static class Scenes
         add<XrayTrigger>(wall, "_xrayMaterial", new Material("xray"), "_standardMaterial", renderer.sharedMaterial, "_renderer", renderer);
         var manager = node("NetGameManager", null, 0, 0, 2);
         manager.AddComponent<PhotonView>();
-        add<NetGameManager>(manager, "_hunterPrefab", HunterPlayer, "_propPrefab", PropPlayer,
+        add<NetGameManager>(manager, "_hunterPrefab", PhotonNetwork.Prefabs["HunterPlayer"], "_propPrefab", PropPlayer,
             "_winPanel", hidden(node("WinPanel", canvas)), "_losePanel", hidden(node("LosePanel", canvas)));
         activate(canvas, camera, game, pooler, bots, wall, manager);
     }

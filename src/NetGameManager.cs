@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Starts the game scene: spawns the local player by team, points the camera at it and, on the master,
-/// creates the bots. Keeps the count of living hiders and shows the finish screen.
+/// Starts the game scene and keeps the count of living hiders for the finish screen.
 /// </summary>
 public class NetGameManager : Photon.PunBehaviour
 {
@@ -59,13 +58,11 @@ public class NetGameManager : Photon.PunBehaviour
     [SerializeField]
     private GameObject _propPrefab;
 
-    [Header("Bots")]
     [SerializeField]
     private int _propBotsCount = 2;
     [SerializeField]
     private int _hunterBotsCount = 1;
 
-    [Header("Finish screen")]
     [SerializeField]
     private GameObject _winPanel;
     [SerializeField]

@@ -4,8 +4,7 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// Reuses bullets: each kind has its own pool under this object, and a bullet goes back to it when
-/// its life time ends.
+/// Each kind of bullet has its pool under this object; a bullet goes back when its life time ends.
 /// </summary>
 public class ObjectPooler : MonoBehaviour
 {
@@ -58,6 +57,6 @@ public class ObjectPooler : MonoBehaviour
     [SerializeField]
     private float _bulletLifeTime = 2;
 
-    private readonly List<GameObject> _bullets = new List<GameObject>();
-    private readonly List<GameObject> _botBullets = new List<GameObject>();
+    private readonly List<GameObject> _bullets = new();
+    private readonly List<GameObject> _botBullets = new();
 }

@@ -41,7 +41,7 @@ namespace StartApp
 {
     public class AdSdk
     {
-        public static readonly AdSdk Instance = new AdSdk();
+        public static readonly AdSdk Instance = new();
         public int Shown;
         public bool? Consent;
         public long ConsentTime;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    // The physics step moves it by its velocity.
     public class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
@@ -100,7 +99,6 @@ namespace UnityEngine.AI
 
         public float speed { get; set; }
 
-        // The straight-line distance left, 0 with no destination.
         public float remainingDistance => _destination.HasValue ? (_destination.Value - transform.position).magnitude : 0;
 
         public bool SetDestination(Vector3 target)

@@ -1,6 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine, UnityEngine.SceneManagement): objects, components, frames,
-// coroutines, Invoke, sphere triggers and scene loads, with the members that the scripts call. Engine is
-// the stand-in's own driver: it runs frames, plays the inspector and resets everything for a test.
+// Stand-in for the Unity engine (UnityEngine, UnityEngine.SceneManagement), the members that the scripts
+// call. Engine is the stand-in's own: it runs frames, plays the inspector and resets all for a test.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -34,7 +33,7 @@ namespace UnityEngine
 
     public class GameObject : Object
     {
-        internal readonly List<Component> components = new List<Component>();
+        internal readonly List<Component> components = new();
         internal bool kept;
 
         public GameObject(string name)
@@ -110,12 +109,10 @@ namespace UnityEngine
         public static void print(object message) => Debug.Log(message);
     }
 
-    /// <summary>
-    /// Position and rotation are kept local to the parent, so children move with it.
-    /// </summary>
+    // Position and rotation are kept local to the parent, so children move with it.
     public class Transform : Component, IEnumerable
     {
-        internal readonly List<Transform> children = new List<Transform>();
+        internal readonly List<Transform> children = new();
         internal Vector3 localPosition;
         internal Quaternion localRotation = Quaternion.identity;
 
@@ -144,13 +141,11 @@ namespace UnityEngine
             parent.children.Insert(index, this);
         }
 
-        // Keeps the world position and rotation.
         public void SetParent(Transform newParent)
         {
             var (worldPosition, worldRotation) = (position, rotation);
             attach(newParent);
             (position, rotation) = (worldPosition, worldRotation);
-            Engine.awaken(gameObject);
         }
 
         internal void attach(Transform newParent)
@@ -196,7 +191,7 @@ namespace UnityEngine
 
     public static class PlayerPrefs
     {
-        internal static readonly Dictionary<string, int> values = new Dictionary<string, int>();
+        internal static readonly Dictionary<string, int> values = new();
 
         public static int GetInt(string key) => values.GetValueOrDefault(key);
 
@@ -213,17 +208,15 @@ namespace UnityEngine
 
     public static class Engine
     {
-        /// <summary>
-        /// The scenes that SceneManager.LoadScene builds, by index.
-        /// </summary>
-        public static readonly Dictionary<int, Action> Scenes = new Dictionary<int, Action>();
+        // The scenes that SceneManager.LoadScene builds, by index.
+        public static readonly Dictionary<int, Action> Scenes = new();
 
-        internal static readonly List<GameObject> objects = new List<GameObject>();
-        internal static readonly List<Object> doomed = new List<Object>();
-        internal static readonly List<(MonoBehaviour owner, string method, double time)> invokes = new List<(MonoBehaviour, string, double)>();
-        internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        internal static readonly List<GameObject> objects = new();
+        internal static readonly List<Object> doomed = new();
+        internal static readonly List<(MonoBehaviour owner, string method, double time)> invokes = new();
+        internal static readonly List<Coroutine> coroutines = new();
         internal static double time;
-        private static HashSet<(SphereCollider, SphereCollider)> _contacts = new HashSet<(SphereCollider, SphereCollider)>();
+        private static HashSet<(SphereCollider, SphereCollider)> _contacts = new();
         private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         // Plays the inspector: sets a serialized field, private and inherited ones too.
@@ -242,10 +235,7 @@ namespace UnityEngine
             PhotonNetwork.reset();
         }
 
-        /// <summary>
-        /// Runs frames: Start, FixedUpdate, physics, Update, due Invokes, coroutines, LateUpdate, then
-        /// the destruction of what Destroy was given.
-        /// </summary>
+        // Each frame: Start, FixedUpdate, physics, Update, Invokes, coroutines, LateUpdate, Destroy.
         public static void Tick(int frames = 1, float deltaTime = 0.02f)
         {
             for (int frame = 0; frame < frames; frame++)
@@ -273,16 +263,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void loadScene(int sceneBuildIndex)
-        {
-            objects.Where(o => o.transform.parent == null && !o.kept).ToList().ForEach(kill);
-            Scenes[sceneBuildIndex]();
-            foreach (var behaviour in Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.gameObject.kept))
-            {
-                call(behaviour, "OnLevelWasLoaded", sceneBuildIndex);
-            }
-        }
-
         internal static void advance(Coroutine coroutine)
         {
             if (coroutine.owner.destroyed || !coroutine.routine.MoveNext())
@@ -294,7 +274,6 @@ namespace UnityEngine
             coroutine.until = coroutine.routine.Current is WaitForSeconds wait ? time + wait.seconds : 0;
         }
 
-        // Runs Awake on each component that is active for the first time, children included.
         internal static void awaken(GameObject gameObject)
         {
             if (!gameObject.activeInHierarchy) return;
@@ -352,7 +331,7 @@ namespace UnityEngine
             return copy;
         }
 
-        private static void kill(Object target)
+        internal static void kill(Object target)
         {
             target.destroyed = true;
             if (target is Component component)
@@ -413,18 +392,7 @@ namespace UnityEngine
         internal static MethodInfo method(Type type, string name) =>
             type == null ? null : type.GetMethods(Members).FirstOrDefault(m => m.Name == name) ?? method(type.BaseType, name);
 
-        // As in Unity, an exception is logged and the frame goes on.
-        internal static void call(Object target, string name, params object[] args)
-        {
-            try
-            {
-                method(target.GetType(), name)?.Invoke(target, args);
-            }
-            catch (TargetInvocationException exception)
-            {
-                Debug.LogError(exception.InnerException);
-            }
-        }
+        internal static void call(Object target, string name, params object[] args) => method(target.GetType(), name)?.Invoke(target, args);
     }
 }
 
@@ -434,6 +402,14 @@ namespace UnityEngine.SceneManagement
     {
         // Destroys each object not kept by DontDestroyOnLoad, builds the scene registered in
         // Engine.Scenes and sends OnLevelWasLoaded to the kept ones.
-        public static void LoadScene(int sceneBuildIndex) => Engine.loadScene(sceneBuildIndex);
+        public static void LoadScene(int sceneBuildIndex)
+        {
+            Engine.objects.Where(o => o.transform.parent == null && !o.kept).ToList().ForEach(Engine.kill);
+            Engine.Scenes[sceneBuildIndex]();
+            foreach (var behaviour in Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.gameObject.kept))
+            {
+                Engine.call(behaviour, "OnLevelWasLoaded", sceneBuildIndex);
+            }
+        }
     }
 }

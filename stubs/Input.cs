@@ -7,9 +7,9 @@ namespace UnityStandardAssets.CrossPlatformInput
 {
     public static class CrossPlatformInputManager
     {
-        private static readonly Dictionary<string, float> _axes = new Dictionary<string, float>();
+        private static readonly Dictionary<string, float> _axes = new();
         // Each held button with the frame in which it counts as pressed down.
-        private static readonly Dictionary<string, int> _buttons = new Dictionary<string, int>();
+        private static readonly Dictionary<string, int> _buttons = new();
 
         public static float GetAxis(string name) => _axes.GetValueOrDefault(name);
 

@@ -33,7 +33,7 @@ namespace UnityEngine
         // Degrees, applied around z, then x, then y, as in Unity.
         public static Quaternion Euler(float x, float y, float z)
         {
-            Func<float, float> sin = a => MathF.Sin(a * Mathf.Deg2Rad / 2), cos = a => MathF.Cos(a * Mathf.Deg2Rad / 2);
+            Func<float, float> sin = a => MathF.Sin(a * MathF.PI / 360), cos = a => MathF.Cos(a * MathF.PI / 360);
             return new Quaternion(0, sin(y), 0, cos(y)) * new Quaternion(sin(x), 0, 0, cos(x)) * new Quaternion(0, 0, sin(z), cos(z));
         }
 
@@ -44,8 +44,9 @@ namespace UnityEngine
         // Along the shorter way, t clamped to [0, 1], normalized afterwards.
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
         {
-            t = Math.Clamp(t, 0, 1) * (a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w < 0 ? -1 : 1);
-            var q = new Quaternion(a.x * (1 - Math.Abs(t)) + b.x * t, a.y * (1 - Math.Abs(t)) + b.y * t, a.z * (1 - Math.Abs(t)) + b.z * t, a.w * (1 - Math.Abs(t)) + b.w * t);
+            t = Math.Clamp(t, 0, 1);
+            var s = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w < 0 ? -t : t;
+            var q = new Quaternion(a.x * (1 - t) + b.x * s, a.y * (1 - t) + b.y * s, a.z * (1 - t) + b.z * s, a.w * (1 - t) + b.w * s);
             var length = MathF.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
             return new Quaternion(q.x / length, q.y / length, q.z / length, q.w / length);
         }
@@ -66,7 +67,6 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float Rad2Deg = 180 / MathF.PI;
-        public const float Deg2Rad = MathF.PI / 180;
 
         public static float Atan2(float y, float x) => MathF.Atan2(y, x);
 
@@ -75,7 +75,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        private static readonly System.Random _random = new System.Random();
+        private static readonly System.Random _random = new();
 
         // A float in [min, max].
         public static float Range(float min, float max) => min + _random.NextSingle() * (max - min);

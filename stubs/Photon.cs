@@ -1,6 +1,5 @@
-// Stand-in for Photon PUN classic, a game server, and the PUN demo's CameraWork: one process, no
-// network, no remote clients. The room holds the local player and those that AddPlayer simulates; its
-// callbacks go to every active PunBehaviour.
+// Stand-in for Photon PUN classic and its demo's CameraWork: one process, no server, no remote clients.
+// The room holds the local player and those that AddPlayer simulates; callbacks go to each PunBehaviour.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,15 +12,10 @@ namespace Photon
         public PhotonView photonView => GetComponent<PhotonView>();
 
         public virtual void OnJoinedRoom() { }
-
         public virtual void OnLeftRoom() { }
-
         public virtual void OnDisconnectedFromPhoton() { }
-
         public virtual void OnPhotonPlayerConnected(PhotonPlayer newPlayer) { }
-
         public virtual void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer) { }
-
         public virtual void OnMasterClientSwitched(PhotonPlayer newMasterClient) { }
     }
 }
@@ -45,7 +39,6 @@ public class PhotonView : MonoBehaviour
 
     public bool isMine => ownerId == PhotonNetwork.player.ID || ownerId == 0 && PhotonNetwork.isMasterClient;
 
-    // Calls the [PunRPC] method on this object's components; every target is in this process.
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
         foreach (var behaviour in gameObject.components.OfType<MonoBehaviour>())
@@ -68,7 +61,6 @@ public interface IPunObservable
     void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info);
 }
 
-// Written or read over a list of values, as a view's state crosses the network.
 public class PhotonStream(bool write, List<object> values)
 {
     private int _read;
@@ -110,8 +102,8 @@ public class PunTeams
 public static class PhotonNetwork
 {
     // The prefabs that Instantiate finds by name, as in Unity's Resources folder.
-    public static readonly Dictionary<string, GameObject> Prefabs = new Dictionary<string, GameObject>();
-    private static readonly List<PhotonPlayer> _players = new List<PhotonPlayer>();
+    public static readonly Dictionary<string, GameObject> Prefabs = new();
+    private static readonly List<PhotonPlayer> _players = new();
 
     static PhotonNetwork() => reset();
 
@@ -142,12 +134,6 @@ public static class PhotonNetwork
     {
         _players.RemoveAll(p => p != player);
         send(b => b.OnLeftRoom());
-    }
-
-    public static void Disconnect()
-    {
-        connected = false;
-        send(b => b.OnDisconnectedFromPhoton());
     }
 
     public static PhotonPlayer AddPlayer(string nickName)

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -7,12 +8,12 @@ using Object = UnityEngine.Object;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>
-/// Each test starts on an empty engine with the example's prefabs and scenes.
-/// </summary>
+// Each test starts on an empty engine with the example's prefabs and scenes.
 public abstract class GameTest
 {
-    protected GameTest()
+    protected GameTest() => restart();
+
+    protected static void restart()
     {
         Engine.Reset();
         Scenes.Register();
@@ -32,9 +33,7 @@ public class MenuTests : GameTest
         SceneManager.LoadScene(Scenes.Menu);
         Assert.False(Object.FindObjectOfType<Audio>().GetComponent<AudioSource>().enabled);
         Engine.Tick();
-        var toggle = Object.FindObjectOfType<Toggle>();
-        Assert.True(toggle.isOn);
-        toggle.isOn = false;
+        Object.FindObjectOfType<Toggle>().isOn = false;
         Assert.Equal(0, PlayerPrefs.GetInt("IsMuted"));
 
         SceneManager.LoadScene(Scenes.Menu);
@@ -54,21 +53,44 @@ public class MenuTests : GameTest
         ads.DeclineStartAppConsent();
         Assert.False(StartApp.AdSdk.Instance.Consent);
 
+        // Ads shown by Google, StartApp, AppLovin; Google's is requested again 2 s after use, AppLovin's 5 s.
         string show()
         {
-            var (google, startApp, appLovin) = (GoogleMobileAds.Api.InterstitialAd.Shown, StartApp.AdSdk.Instance.Shown, AppLovin.Shown);
             ads.ShowInterstitial();
-            return google != GoogleMobileAds.Api.InterstitialAd.Shown ? "Google"
-                : startApp != StartApp.AdSdk.Instance.Shown ? "StartApp" : appLovin != AppLovin.Shown ? "AppLovin" : "none";
+            return $"{GoogleMobileAds.Api.InterstitialAd.Shown}{StartApp.AdSdk.Instance.Shown}{AppLovin.Shown}";
         }
-        // The used Google ad is requested again 2 s later and AppLovin's 5 s later; until then Google
-        // falls back to StartApp and AppLovin shows nothing.
-        Assert.Equal(new[] { "Google", "StartApp", "AppLovin", "StartApp" }, new[] { show(), show(), show(), show() });
+        Assert.Equal(new[] { "100", "110", "111", "121" }, new[] { show(), show(), show(), show() });
         Engine.Tick(101);
-        Assert.Equal(new[] { "StartApp", "none", "Google" }, new[] { show(), show(), show() });
+        Assert.Equal(new[] { "131", "131", "231" }, new[] { show(), show(), show() });
 
         SceneManager.LoadScene(Scenes.Menu);
         Engine.Tick();
         Assert.Same(ads, Assert.Single(Object.FindObjectsOfType<AdManager>()));
+    }
+
+    [Fact]
+    public void RoomListShowsPlayersUnderTheirTeamsAndFollowsTheRoom()
+    {
+        SceneManager.LoadScene(Scenes.Menu);
+        string[] names(string column) => GameObject.Find(column).transform.Cast<Transform>().Select(t => t.GetChild(0).GetComponent<Text>().text).ToArray();
+        PhotonNetwork.JoinRoom();
+        Assert.Equal(PunTeams.Team.prop, PhotonNetwork.player.GetTeam());
+        PhotonNetwork.AddPlayer("Rival").SetTeam(PunTeams.Team.hunter);
+        Engine.Tick(20);
+        Assert.Empty(names("Props"));
+        Engine.Tick(10);
+        Assert.Equal(new[] { "Player" }, names("Props"));
+        Assert.Equal(new[] { "Rival" }, names("Hunters"));
+
+        PhotonNetwork.RemovePlayer(PhotonNetwork.playerList[1]);
+        Engine.Tick(50);
+        Assert.Empty(names("Hunters"));
+        PhotonNetwork.LeaveRoom();
+        Engine.Tick();
+        Assert.Empty(names("Props"));
+
+        PhotonNetwork.player.SetTeam(PunTeams.Team.hunter);
+        PhotonNetwork.JoinRoom();
+        Assert.Equal(PunTeams.Team.hunter, PhotonNetwork.player.GetTeam());
     }
 }

@@ -16,24 +16,25 @@ namespace ExitGames.Demos.UI
 
         public void AnimateRevealItem()
         {
-            StartCoroutine(scaleC(0, 1, false));
+            StartCoroutine(scaleC(1));
         }
 
         public void AnimateRemoveItem()
         {
-            StartCoroutine(scaleC(1, 0, true));
+            StartCoroutine(scaleC(0));
         }
 
-        private IEnumerator scaleC(float from, float to, bool destroy)
+        // Scales from the other end to the given scale; an item scaled out is destroyed.
+        private IEnumerator scaleC(float scale)
         {
             for (float time = 0; time < AnimationTime; time += Time.deltaTime)
             {
-                transform.localScale = Vector3.one * (from + (to - from) * time / AnimationTime);
+                transform.localScale = Vector3.one * System.Math.Abs(1 - scale - time / AnimationTime);
                 yield return null;
             }
 
-            transform.localScale = Vector3.one * to;
-            if (destroy)
+            transform.localScale = Vector3.one * scale;
+            if (scale == 0)
             {
                 Destroy(gameObject);
             }
