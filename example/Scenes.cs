@@ -5,7 +5,6 @@ using UnityEngine.AI;
 using UnityEngine.UI;
 
 // What the Unity editor would hold, built in code with plain objects for art: the prefabs and two scenes.
-// Each is built inactive, its serialized fields set, then activated; prefabs stay inactive.
 public static class Scenes
 {
     public const int Menu = 0;

@@ -58,7 +58,7 @@ public class HunterBot : PlayerController
         if (_wayPoints == null) return;
 
         // A new random waypoint is picked once the agent is within one unit of its current target.
-        if (_navMeshAgent.remainingDistance <= 1)
+        if (!_navMeshAgent.pathPending && _navMeshAgent.remainingDistance <= 1)
         {
             _navMeshAgent.SetDestination(nextWayPoint); 
         }

@@ -18,7 +18,7 @@ public class PropBot : PlayerController
         if (!_isInited || _isSwaped) return;
 
         // Swaps within one unit of the destination, then never again.
-        if (_navMeshAgent.remainingDistance <= 1)
+        if (!_navMeshAgent.pathPending && _navMeshAgent.remainingDistance <= 1)
         {
             Swap();
         }

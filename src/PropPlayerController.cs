@@ -48,7 +48,7 @@ public class PropPlayerController : Photon.PunBehaviour
 
         // Lowers the hider count on the game manager before marking this hider dead.
         sendDeathRPC();
-        PhotonNetwork.player.SetTeam(PunTeams.Team.none);
+        if(!_playerController.IsBot) PhotonNetwork.player.SetTeam(PunTeams.Team.none);
 
         IsDead = IsDeadOverNetwork = true;
         _renderers.SetActive(false);

@@ -96,21 +96,26 @@ namespace UnityEngine.AI
     public class NavMeshAgent : Behaviour
     {
         private Vector3? _destination;
+        private int _pathFrame;
 
         public float speed { get; set; }
 
-        public float remainingDistance => _destination.HasValue ? (_destination.Value - transform.position).magnitude : 0;
+        // A path is ready two frames after it is asked for.
+        public bool pathPending => Time.frameCount < _pathFrame;
+
+        public float remainingDistance => _destination.HasValue && !pathPending ? (_destination.Value - transform.position).magnitude : 0;
 
         public bool SetDestination(Vector3 target)
         {
             _destination = target;
+            _pathFrame = Time.frameCount + 2;
             return true;
         }
 
         internal void move(float deltaTime)
         {
             var way = _destination.GetValueOrDefault(transform.position) - transform.position;
-            if (way.magnitude <= 0) return;
+            if (pathPending || way.magnitude <= 0) return;
             transform.rotation = Quaternion.Euler(0, Mathf.Atan2(way.x, way.z) * Mathf.Rad2Deg, 0);
             transform.position += way * Math.Min(1, speed * deltaTime / way.magnitude);
         }

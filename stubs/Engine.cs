@@ -235,7 +235,6 @@ namespace UnityEngine
             PhotonNetwork.reset();
         }
 
-        // Each frame: Start, FixedUpdate, physics, Update, Invokes, coroutines, LateUpdate, Destroy.
         public static void Tick(int frames = 1, float deltaTime = 0.02f)
         {
             for (int frame = 0; frame < frames; frame++)
@@ -346,7 +345,6 @@ namespace UnityEngine
             objects.Remove(gameObject);
         }
 
-        // Velocity moves rigidbodies, agents move, and overlaps of spheres, one a trigger, are sent to both.
         private static void physics(float deltaTime)
         {
             foreach (var body in Object.FindObjectsOfType<Rigidbody>())
@@ -400,8 +398,6 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        // Destroys each object not kept by DontDestroyOnLoad, builds the scene registered in
-        // Engine.Scenes and sends OnLevelWasLoaded to the kept ones.
         public static void LoadScene(int sceneBuildIndex)
         {
             Engine.objects.Where(o => o.transform.parent == null && !o.kept).ToList().ForEach(Engine.kill);

@@ -125,7 +125,9 @@ public class GameTests : GameTest
     public void PropBotWalksToItsSpotAndDisguisesOnce()
     {
         play(PunTeams.Team.hunter);
-        Engine.Tick(300);
+        Engine.Tick(10);
+        Assert.All(all<PropBot>(), bot => Assert.Empty(disguises(bot)));
+        Engine.Tick(290);
         var spots = GameObject.Find("Spots").transform.Cast<Transform>();
         Assert.All(all<PropBot>(), bot =>
         {
@@ -140,7 +142,7 @@ public class GameTests : GameTest
     {
         var player = play(PunTeams.Team.prop);
         shoot(all<PropBot>()[0]);
-        Assert.True(all<PropBot>()[0].PropPlayerController.IsDead);
+        Assert.Equal((true, PunTeams.Team.prop), (all<PropBot>()[0].PropPlayerController.IsDead, PhotonNetwork.player.GetTeam()));
         var remote = remoteHider();
         shoot(remote);
         Assert.False(remote.PropPlayerController.IsDead);
