@@ -9,7 +9,7 @@ using System;
 /// </summary>
 public class AdManager : MonoBehaviour
 {
-    #region Singlton
+    #region Singleton
 
     public static AdManager Instance;
 
@@ -107,13 +107,13 @@ public class AdManager : MonoBehaviour
     public void ConfirmStartAppConsent()
     {
         // The consent timestamp is milliseconds since the Unix epoch, in UTC.
-        AdSdk.Instance.SetUserConsent("pas", true, (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds);
+        AdSdk.Instance.SetUserConsent("pas", true, (long)(DateTime.UtcNow - DateTime.UnixEpoch).TotalMilliseconds);
         _isStartAppConsentWindowShown = true;
     }
 
     public void DeclineStartAppConsent()
     {
-        AdSdk.Instance.SetUserConsent("pas", false, (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds);
+        AdSdk.Instance.SetUserConsent("pas", false, (long)(DateTime.UtcNow - DateTime.UnixEpoch).TotalMilliseconds);
         _isStartAppConsentWindowShown = true;
     }
 
@@ -123,16 +123,14 @@ public class AdManager : MonoBehaviour
 
     private void InitGoogleAds()
     {
-        var appId = _adMobAppIdAndroid;
         // The Android app id is used on every platform; the iOS fields are not read here.
-        MobileAds.Initialize(appId);
+        MobileAds.Initialize(_adMobAppIdAndroid);
 
         RequestGoogleInterstitial();
     }
 
     private void RequestGoogleInterstitial()
     {
-        var adUnitId = _googleAdsInterstitialIdAndroid;
         // The previous interstitial is destroyed before a new one is made, so only one Google ad
         // object is held at a time.
         if (_googleInterstitial != null)
@@ -140,7 +138,7 @@ public class AdManager : MonoBehaviour
             _googleInterstitial.Destroy();
         }
 
-        _googleInterstitial = new GoogleMobileAds.Api.InterstitialAd(adUnitId);
+        _googleInterstitial = new GoogleMobileAds.Api.InterstitialAd(_googleAdsInterstitialIdAndroid);
 
         AdRequest request = new AdRequest.Builder().Build();
         _googleInterstitial.LoadAd(request);
