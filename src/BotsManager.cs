@@ -25,10 +25,10 @@ public class BotsManager : MonoBehaviour
             var offset = new Vector3(Random.Range(-2f, 2f), 0, Random.Range(-2f, 2f));
 
             // Each hider bot heads for a random child of _swapables as its hiding spot.
-            var prefab = _swapables.GetChild(Random.Range(0, _swapables.childCount));
+            var hidingSpot = _swapables.GetChild(Random.Range(0, _swapables.childCount));
 
             var instance = PhotonNetwork.Instantiate(_botProp.name, new Vector3(-11.84f, 0, 0.64f) + offset, Quaternion.identity, 0);
-            instance.GetComponent<PropBot>().init(prefab.position);
+            instance.GetComponent<PropBot>().init(hidingSpot.position);
             // Every spawned hider raises the count that deaths lower again.
             FindObjectOfType<NetGameManager>().increasePropCount();
         }

@@ -10,9 +10,9 @@ public class MainMenuController : MonoBehaviour {
     {
         // Reads and writes the same IsMuted key that Audio checks when it loads.
         _muteToggle.isOn = PlayerPrefs.GetInt("IsMuted") > 0;
-        _muteToggle.onValueChanged.AddListener(o =>
+        _muteToggle.onValueChanged.AddListener(isMuted =>
         {
-            PlayerPrefs.SetInt("IsMuted", o ? 1 : 0);
+            PlayerPrefs.SetInt("IsMuted", isMuted ? 1 : 0);
         });
     }
 }

@@ -16,15 +16,15 @@ namespace ExitGames.Demos.UI
 
         public void UpdateUI()
         {
-            var toRemove = new List<int>();
+            var inRoom = new List<int>();
 
             foreach (var photonPlayer in PhotonNetwork.playerList)
             {
                 if (_items.ContainsKey(photonPlayer.ID))
                 {
                     _items[photonPlayer.ID].RefreshData(photonPlayer);
-                    // Holds the IDs still in the room; entries not listed here are removed below.
-                    toRemove.Add(photonPlayer.ID);
+                    // Entries not listed in inRoom are removed below.
+                    inRoom.Add(photonPlayer.ID);
                     continue;
                 }
 
@@ -37,17 +37,17 @@ namespace ExitGames.Demos.UI
 
                 var item = itemGo.GetComponent<PlayerItem>();
                 _items.Add(photonPlayer.ID, item);
-                _items[photonPlayer.ID].RefreshData(photonPlayer);
+                item.RefreshData(photonPlayer);
                 item.AnimateRevealItem();
 
-                toRemove.Add(photonPlayer.ID);
+                inRoom.Add(photonPlayer.ID);
             }
 
             // Reverse buffers a copy of the entries, so removing from _items inside this loop does
             // not break the enumeration.
             foreach (var kvp in _items.Reverse())
             {
-                if (!toRemove.Contains(kvp.Key))
+                if (!inRoom.Contains(kvp.Key))
                 {
                     _items[kvp.Key].AnimateRemoveItem();
                     _items.Remove(kvp.Key);
