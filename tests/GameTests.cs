@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -23,7 +24,7 @@ public class GameTests : GameTest
 
     private static string swapsText() => GameObject.Find("SwapsText").GetComponent<Text>().text;
 
-    private static int propCount() => (int)typeof(NetGameManager).GetField("_propCount", (System.Reflection.BindingFlags)36).GetValue(all<NetGameManager>()[0]);
+    private static int propCount() => (int)typeof(NetGameManager).GetField("_propCount", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(all<NetGameManager>()[0]);
 
     private static GameObject child(Component owner, string name) => owner.transform.Cast<Transform>().First(t => t.name == name).gameObject;
 
